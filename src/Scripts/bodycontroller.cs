@@ -84,4 +84,10 @@ public partial class bodycontroller : MonoBehaviour {
 	void OnGUI () {
 	
 	}
+
+	// Blue for the lightest, shading to red as Log10(mass) goes from 0 to 7.
+	public void RefreshColor() {
+		float l = Mathf.Log10(mass);
+		renderer.material.color = new Color(l / 7, 0, 1 - l / 7, 1);
+	}
 }
