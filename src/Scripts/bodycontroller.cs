@@ -72,7 +72,7 @@ public partial class bodycontroller : MonoBehaviour {
 		if(Input.GetKey(KeyCode.LeftShift) && Input.GetMouseButtonDown(0)) { 
 			starter stscript = Camera.mainCamera.GetComponent("starter") as starter;
 			for(int i = 0; i < stscript.bodyNumber; i++) {
-				if(stscript.bodyList[i].name == name) {
+				if(stscript.bodyList[i] == gameObject) {
 				Object.Destroy(stscript.bodyList[i].gameObject); 
 				stscript.bodyList.RemoveAt(i);
 				stscript.bodyNumber--;
