@@ -30,7 +30,7 @@ public class JobTests {
 	[Fact]
 	public void GenerateDisc() {
 		Assert.Contains("Body count: 1224\n", Click(745, 535));
-		Assert.All(Bodies(), b => Assert.True(b.x * b.x + b.y * b.y < 100.1 * 100.1 && (int)b.mass == 1000));
+		Assert.All(Bodies(), b => Assert.True(b.x * b.x + b.y * b.y < 100.1 * 100.1 && b.mass >= 1000 && b.mass <= 1001));
 		Do("frames 1");
 		Assert.True(st.bodyNumber < 1224);
 	}
