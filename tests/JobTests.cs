@@ -101,9 +101,10 @@ public class JobTests {
 		Click(745, 535);
 		Click(100, 500);
 		Place(700, 100);
+		int count = st.bodyNumber;
 		Do("hold LeftShift");
 		Click(5, 5);
-		int count = st.bodyNumber;
+		Assert.Equal(count, st.bodyNumber);
 		Click(700, 100);
 		Assert.Equal(count - 1, st.bodyNumber);
 		Click(745, 585);
