@@ -1,15 +1,12 @@
 using UnityEngine;
 
-public partial class bodycontroller : MonoBehaviour {
+public class bodycontroller : MonoBehaviour {
 
 	public double x, y, chx, chy, vx, vy;
 	public double Fx, Fy;
 	public float mass, size;
 
 	private Transform bodyTransform;
-
-	public bodycontroller() {
-	}
 
 	void Awake () {
 		bodyTransform = transform;
