@@ -17,7 +17,7 @@ public class bodycontroller : MonoBehaviour {
 	
 	}
 
-	public void bodyinit() {
+	public void bodyInit() {
 	if(Random.value * 10 <= 5)
 		x = Random.value * 250;
 	else

@@ -156,7 +156,7 @@ public class starter : MonoBehaviour {
 	for(int i = 0; i < count; i++) {
 	GameObject gg = Instantiate(body, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
 	gg.name = "body" + bodyNumber;
-	gg.GetComponent<bodycontroller>().bodyinit();
+	gg.GetComponent<bodycontroller>().bodyInit();
 	bodyList.Add(gg);
 	bodyNumber++;
 	}}
