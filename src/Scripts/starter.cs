@@ -12,7 +12,7 @@ public class starter : MonoBehaviour {
 	private float eps = 0.01f; // "softerning"
 	
 	private Transform CamTransform;
-	private Vector3 camtransform = new Vector3(0, 0, 0);
+	private Vector3 dragStart = new Vector3(0, 0, 0);
 	private Vector3 velocity = new Vector3(0, 0, 0);
 	private LineRenderer Line;
 	private bool canline;
@@ -92,15 +92,15 @@ public class starter : MonoBehaviour {
 				 		bodyNumber--;}}}}}}
 
 	if(Input.GetMouseButtonDown(1)) {
-	camtransform = camera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, 
+	dragStart = camera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, 
 	Input.mousePosition.y, 20));
 	}
 	
 	if(Input.GetMouseButton(1)) {
 	Vector3 mousepos = camera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, 
 	Input.mousePosition.y, 20));
-	CamTransform.position += new Vector3(camtransform.x - mousepos.x, 0, 
-	camtransform.z - mousepos.z);
+	CamTransform.position += new Vector3(dragStart.x - mousepos.x, 0, 
+	dragStart.z - mousepos.z);
 	}
 	
 	float zoom = camera.orthographicSize / 2;
@@ -136,14 +136,14 @@ public class starter : MonoBehaviour {
 	}	
 
 	if(Input.GetMouseButtonUp(0)) {
-	Vector3 Stv = camera.ScreenToWorldPoint(velocity);
+	Vector3 startpos = camera.ScreenToWorldPoint(velocity);
 	velocity = new Vector3(Input.mousePosition.x - velocity.x, 
 	Input.mousePosition.y - velocity.y, 0);
 	
-	GameObject gg = Instantiate(body, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
-	gg.name = "body" + bodyNumber;
-	gg.GetComponent<bodycontroller>().bodyInit(Stv.x, Stv.z, m, velocity.x, velocity.y);
-	bodyList.Add(gg);
+	GameObject newbody = Instantiate(body, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+	newbody.name = "body" + bodyNumber;
+	newbody.GetComponent<bodycontroller>().bodyInit(startpos.x, startpos.z, m, velocity.x, velocity.y);
+	bodyList.Add(newbody);
 
 	Line.SetPosition(0, Vector3.zero);
 	Line.SetPosition(1, Vector3.zero);
@@ -154,10 +154,10 @@ public class starter : MonoBehaviour {
 
 	void Generate(int count) {
 	for(int i = 0; i < count; i++) {
-	GameObject gg = Instantiate(body, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
-	gg.name = "body" + bodyNumber;
-	gg.GetComponent<bodycontroller>().bodyInit();
-	bodyList.Add(gg);
+	GameObject newbody = Instantiate(body, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+	newbody.name = "body" + bodyNumber;
+	newbody.GetComponent<bodycontroller>().bodyInit();
+	bodyList.Add(newbody);
 	bodyNumber++;
 	}}
 	
@@ -165,12 +165,12 @@ public class starter : MonoBehaviour {
 	for(int j = 0; j < 24*10.0; j += 10) {		
 
 		for(int i = 0; i <= radius; i += radius/count) {
-		GameObject gg = Instantiate(body, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
-		gg.name = "body" + bodyNumber;
-		float tt = (Random.value * Mathf.Pow(-10.0f, (Mathf.RoundToInt(Random.value * 10  ) ) ));
-		gg.GetComponent<bodycontroller>().bodyInit(i * Mathf.Cos(j + tt), i * Mathf.Sin(j + tt), 3, 
-			40 * Mathf.Sin(j + tt), -40 * Mathf.Cos(j + tt));
-		bodyList.Add(gg);
+		GameObject newbody = Instantiate(body, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+		newbody.name = "body" + bodyNumber;
+		float phase = (Random.value * Mathf.Pow(-10.0f, (Mathf.RoundToInt(Random.value * 10  ) ) ));
+		newbody.GetComponent<bodycontroller>().bodyInit(i * Mathf.Cos(j + phase), i * Mathf.Sin(j + phase), 3, 
+			40 * Mathf.Sin(j + phase), -40 * Mathf.Cos(j + phase));
+		bodyList.Add(newbody);
 		bodyNumber++;
 	}}}
 	
